@@ -1,0 +1,9 @@
+namespace FingerPoint.Infrastructure
+{
+    public class Dimensions
+    {
+        public int Width;
+
+        public int Height;
+    }
+}
