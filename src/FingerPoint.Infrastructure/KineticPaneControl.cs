@@ -11,10 +11,10 @@ using OpenNETCF.ToolHelp;
 using FingerPoint.Interface;
 using FingerPoint.Resource;
 using PocketLibrary.Drawing;
-using PocketLibrary.Forms;
 using PocketLibrary.IO;
 using PocketLibrary.Window;
 using Memory;
+using ScreenOrientation=Microsoft.WindowsCE.Forms.ScreenOrientation;
 
 namespace FingerPoint.Infrastructure.Controls {
     /// <summary>
@@ -1595,7 +1595,8 @@ namespace FingerPoint.Infrastructure.Controls {
                     if(m_ApplicationsIndex == null) {
                         m_ApplicationsIndex = new Dictionary<string, FileInfo>();
 
-                        ProcessDirectory(Environment.GetFolderPath(Environment.SpecialFolder.StartMenu));
+                        string startMenu = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu);
+                        ProcessDirectory(startMenu.Length == 0 ? ImageFactory.GetLocalPath(@"\Start Menu") : startMenu);
 
                         List<KeyValuePair<string, FileInfo>> list = new List<KeyValuePair<string, FileInfo>>(m_ApplicationsIndex);
                         list.Sort(
@@ -1621,6 +1622,7 @@ namespace FingerPoint.Infrastructure.Controls {
             // 
             // KineticPaneControl
             //
+            this.Resize += new System.EventHandler(this.KineticListControl_Resize);
             this.ResumeLayout(false);
 
         }

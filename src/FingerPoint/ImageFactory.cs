@@ -66,8 +66,7 @@ namespace FingerPoint
             {
                 IImage IconImage;
                 IImagingFactory imageFactory;
-                Type imageFactoryType = Type.GetTypeFromCLSID(new Guid("327ABDA8-072B-11D3-9D7B-0000F81EF32E"));
-                imageFactory = (IImagingFactory)Activator.CreateInstance(imageFactoryType);
+                imageFactory = new ImagingFactory();
                 imageFactory.CreateImageFromFile(PathToImage, out IconImage);
                 return IconImage;
             }
@@ -161,7 +160,8 @@ namespace FingerPoint
 
         public static string GetLocalPath(string Path)
         {
-            return System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + Path;
+            return (System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath) + Path)
+                .Replace('\\', System.IO.Path.DirectorySeparatorChar);
         }
     }
 }

@@ -61,6 +61,10 @@ namespace FingerPoint.Interface
         {
             InitializeComponent();
 
+            // Mono on X11 maximizes through a window manager only: cover the screen as the device does
+            this.StartPosition = FormStartPosition.Manual;
+            this.ClientSize = Screen.PrimaryScreen.Bounds.Size;
+
             FormLoad();
         }
 

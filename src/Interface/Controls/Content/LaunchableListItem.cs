@@ -84,8 +84,8 @@ namespace FingerPoint.Interface
                 Program = m_Parent.itemContent.ApplicationsIndex[Name];
             }
 
-            string prg = Program.FullName.ToLower();
-            if (prg == "\\@browser")
+            string prg = Program.Name.ToLower();
+            if (prg == "@browser")
             {
                 Process.Start(Arguments, "");
                 m_VerticalOffset = 0;

@@ -138,7 +138,7 @@ namespace FingerPoint.Interface
         private void SelectedItemRun(object sender, EventArgs e)
         {
             if (Program != null &&
-                Program.FullName.ToLower() == "\\@details" &&
+                Program.Name.ToLower() == "@details" &&
                 !String.IsNullOrEmpty(Arguments))
             {
                 m_DetailsControl.Icon.Image = m_DefaultIcon;
