@@ -1,6 +1,7 @@
 // Stand-in for OpenNETCF.ToolHelp.ProcessEntry, the OpenNETCF wrapper of the device's ToolHelp process list.
 // Here the processes come from System.Diagnostics.Process.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -21,24 +22,34 @@ namespace OpenNETCF.ToolHelp
             get { return m_ExeFile; }
         }
 
+        /// <summary>
+        /// One entry for each running process; a process that ends while it is read is left out.
+        /// </summary>
         public static ProcessEntry[] GetProcesses()
         {
-            Process[] processes = Process.GetProcesses();
-            ProcessEntry[] entries = new ProcessEntry[processes.Length];
-            for (int i = 0; i < processes.Length; i++)
+            List<ProcessEntry> entries = new List<ProcessEntry>();
+            foreach (Process process in Process.GetProcesses())
             {
-                entries[i] = new ProcessEntry();
-                entries[i].m_ProcessID = (uint)processes[i].Id;
+                ProcessEntry entry = new ProcessEntry();
+                entry.m_ProcessID = (uint)process.Id;
                 try
                 {
-                    entries[i].m_ExeFile = Path.GetFileName(processes[i].MainModule.FileName);
+                    entry.m_ExeFile = Path.GetFileName(process.MainModule.FileName);
                 }
                 catch (Exception)
                 {
-                    entries[i].m_ExeFile = processes[i].ProcessName;
+                    try
+                    {
+                        entry.m_ExeFile = process.ProcessName;
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        continue;
+                    }
                 }
+                entries.Add(entry);
             }
-            return entries;
+            return entries.ToArray();
         }
 
         public void Kill()

@@ -22,8 +22,8 @@ namespace FingerPoint.Interface
         public Button DownloadButton = new Button();
 
         private readonly Label m_TitleLabel = new Label();
-        private string m_DownloadIcon;
-        private string m_SaveIcon;
+        private string m_DownloadIcon = string.Empty;
+        private string m_SaveIcon = string.Empty;
         private string m_DownloadCab;
 
         public ReleaseDetails()
