@@ -66,10 +66,11 @@ namespace FingerPoint.Tests
         {
             Run(() =>
             {
-                MainForm form = Start();
+                MainForm form = new MainForm();
                 try
                 {
-                    test(form, Pane(form));
+                    Pump(1500);
+                    test(form, (KineticPaneControl)form.Controls[0]);
                 }
                 finally
                 {
@@ -89,18 +90,6 @@ namespace FingerPoint.Tests
                 Application.DoEvents();
                 Thread.Sleep(5);
             }
-        }
-
-        public static MainForm Start()
-        {
-            MainForm form = new MainForm();
-            Pump(1500);
-            return form;
-        }
-
-        public static KineticPaneControl Pane(MainForm form)
-        {
-            return (KineticPaneControl)form.Controls[0];
         }
 
         public static void Mouse(Control control, string handler, int x, int y)
