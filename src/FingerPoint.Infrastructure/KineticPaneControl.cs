@@ -1010,7 +1010,7 @@ namespace FingerPoint.Infrastructure.Controls {
                 }
 
                 Items.Clear();
-                Items = null;
+                Items = new Dictionary<string, KineticListItem>();
 
                 GC.Collect();
             }
@@ -1634,7 +1634,7 @@ namespace FingerPoint.Infrastructure.Controls {
                  CanvasIndex.Dispose();
             }
 
-            if (OrientationCheckEnabled&& SystemSettings.ScreenOrientation == ScreenOrientation.Angle90 ||  SystemSettings.ScreenOrientation == ScreenOrientation.Angle270) {
+            if (OrientationCheckEnabled&& (SystemSettings.ScreenOrientation == ScreenOrientation.Angle90 ||  SystemSettings.ScreenOrientation == ScreenOrientation.Angle270)) {
                  CanvasIndex.Dispose();
             }
 

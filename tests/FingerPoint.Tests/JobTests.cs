@@ -248,6 +248,15 @@ namespace FingerPoint.Tests
                     Assert.Equal(FavIcon, shot.GetPixel(Settings.Icon1X + 24, Settings.Icon1Y + 24));
                     Assert.Equal(ActiveAppsIcon, shot.GetPixel(Settings.Icon2X + 24, Settings.Icon2Y + 24));
                 }
+
+                // Touches on the list and a tab after the shown pane was cleared
+                pane.Clear();
+                Ui.Mouse(pane, "OnMouseDown", 100, 20);
+                Ui.Mouse(pane, "OnMouseUp", 100, 20);
+                Ui.Mouse(pane, "OnMouseDown", Settings.Icon1X + 24, Settings.Icon1Y + 24);
+                Ui.Mouse(pane, "OnMouseUp", Settings.Icon1X + 24, Settings.Icon1Y + 24);
+                Ui.Pump(1500);
+                Assert.Equal(1, pane.SelectedTab);
             });
         }
 
