@@ -114,6 +114,21 @@ namespace FingerPoint.Tests
                 Assert.Equal(Color.FromArgb(0xff, 0xcc, 0x00), ((Bitmap)details.Icon.Image).GetPixel(5, 5));
                 Assert.True(File.Exists(ReleaseServerFixture.Local(@"\Icons\releases\pocketnotes.png")));
 
+                // With no network, Download reports the failure and the details stay open
+                IWebProxy proxy = WebRequest.DefaultWebProxy;
+                WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", 1);
+                try
+                {
+                    details.DownloadButton.PerformClick();
+                }
+                finally
+                {
+                    WebRequest.DefaultWebProxy = proxy;
+                }
+                Assert.Equal("Download failed!", details.ProgramDescription.Text);
+                Assert.True(details.Visible);
+                Assert.False(File.Exists(ReleaseServerFixture.Local(@"\pocketnotes.cab")));
+
                 details.DownloadButton.PerformClick();
                 Assert.True(File.Exists(ReleaseServerFixture.Local(@"\pocketnotes.cab")));
                 Assert.False(details.Visible);

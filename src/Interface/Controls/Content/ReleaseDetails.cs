@@ -99,9 +99,17 @@ namespace FingerPoint.Interface
 
         private void DownloadButton_Click(object sender, EventArgs e)
         {
-            using (WebClient client = new WebClient())
+            try
             {
-                client.DownloadFile(m_DownloadCab, PocketLibrary.IO.File.GetLocalPath("\\" + Path.GetFileName(new Uri(m_DownloadCab).LocalPath)));
+                using (WebClient client = new WebClient())
+                {
+                    client.DownloadFile(m_DownloadCab, PocketLibrary.IO.File.GetLocalPath("\\" + Path.GetFileName(new Uri(m_DownloadCab).LocalPath)));
+                }
+            }
+            catch (Exception)
+            {
+                ProgramDescription.Text = "Download failed!";
+                return;
             }
             BackButton_Click(sender, e);
         }
