@@ -46,7 +46,7 @@ namespace FingerPoint.Infrastructure.Controls {
 
         private int m_BottomPaneMargin = 100;
 
-        private readonly Dictionary<int, Pane> m_Canvas = new Dictionary<int, Pane>(5);
+        private readonly Dictionary<int, Pane> m_Panes = new Dictionary<int, Pane>(5);
 
         public PaneItemContent itemContent;
 
@@ -175,7 +175,7 @@ namespace FingerPoint.Infrastructure.Controls {
 
         /// <summary>
         /// Use to stop control from any drawing opertations
-        /// Typically used when PaneCursor is Acipive
+        /// Typically used when PaneCursor is Active
         /// </summary>
         public bool Disabled
         {
@@ -362,7 +362,7 @@ namespace FingerPoint.Infrastructure.Controls {
                             Bitmap iconBitmap = new Bitmap(48, 50);
                             using (Graphics buffer = Graphics.FromImage(iconBitmap))
                             {
-                                using (Font times = new Font("Tahoma", 26, FontStyle.Regular))
+                                using (Font font = new Font("Tahoma", 26, FontStyle.Regular))
                                 {
                                     using (SolidBrush brush = new SolidBrush(Color.White))
                                     {
@@ -377,14 +377,14 @@ namespace FingerPoint.Infrastructure.Controls {
                                                                                ? 1
                                                                                : firstItem.Title.Length);
 
-                                        buffer.DrawString(firstCharDiplayer, times, brush,
+                                        buffer.DrawString(firstCharDiplayer, font, brush,
                                                           new Rectangle(0, 0, 48,
                                                                       50), format);
                                         brush.Dispose();
                                     }
 
                                     buffer.Dispose();
-                                    times.Dispose();
+                                    font.Dispose();
                                 }
                             }
 
@@ -863,17 +863,17 @@ namespace FingerPoint.Infrastructure.Controls {
         public Pane CanvasIndex
         {
             get {
-                if (!m_Canvas.ContainsKey(m_SelectedTab)) {
+                if (!m_Panes.ContainsKey(m_SelectedTab)) {
                     return null;
                 }
-                return m_Canvas[m_SelectedTab];
+                return m_Panes[m_SelectedTab];
             }
-            set { m_Canvas[m_SelectedTab] = value; }
+            set { m_Panes[m_SelectedTab] = value; }
         }
 
         public Dictionary<int, Pane> PaneIndex
         {
-            get { return m_Canvas; }
+            get { return m_Panes; }
         }
 
         public int MaxVelocity
@@ -1327,9 +1327,6 @@ namespace FingerPoint.Infrastructure.Controls {
 
             public Dictionary<string, KineticListItem> RunningApps {
                 get {
-                    if (m_RunningApps == null) {
-                        m_RunningApps = new Dictionary<string, KineticListItem>();
-                    }
                     m_RunningApps = GetRunningApps();
                     return m_RunningApps;
                 }
@@ -1338,49 +1335,48 @@ namespace FingerPoint.Infrastructure.Controls {
 
             #region private Helper methods
 
-            private
+            private Dictionary<string, KineticListItem> GetRunningApps() {
                 //PROCESS COLLECT THREADS START HERE
-                Dictionary<string, KineticListItem> GetRunningApps() {
                 Dictionary<string, KineticListItem> result =
                     new Dictionary<string, KineticListItem>();
 
                 ProcessEntry[] processEntries = OpenNETCF.ToolHelp.
                                                 ProcessEntry.GetProcesses();
                 foreach (
-                    ProcessEntry desirableProcess in
+                    ProcessEntry processEntry in
                     processEntries) {
                     try {
                         Process currentProcess =
                                 Process.GetProcessById(
-                                (int)desirableProcess.ProcessID);
+                                (int)processEntry.ProcessID);
 
                         if (currentProcess.MainWindowHandle !=
                             IntPtr.Zero)
                         {
                             uint memUsage = Toolhelp32.GetMemUsage(
-                                desirableProcess.ProcessID);
+                                processEntry.ProcessID);
                             StringBuilder captionSB =
                                 new StringBuilder(255);
                             PocketLibrary.Window.Form.GetWindowText(
                                 currentProcess.MainWindowHandle,
                                 captionSB, 255);
 
-                            string thumbId = captionSB.ToString().
+                            string caption = captionSB.ToString().
                                 Trim();
 
-                            if (String.IsNullOrEmpty(thumbId) == false)
+                            if (String.IsNullOrEmpty(caption) == false)
                             {
                                 string subTitle = "";
-                                subTitle += desirableProcess.ExeFile;
+                                subTitle += processEntry.ExeFile;
                                 subTitle += " " +
                                             FormatMemoryString(
                                                 memUsage);
 
 
-                                string path = GetIcon(thumbId);
+                                string path = GetIcon(caption);
                                 if (String.IsNullOrEmpty(path)) {
                                     path = GetIcon(
-                                        desirableProcess.ExeFile);
+                                        processEntry.ExeFile);
                                 }
                                 if (String.IsNullOrEmpty(path)) {
                                     path = Settings.
@@ -1391,14 +1387,14 @@ namespace FingerPoint.Infrastructure.Controls {
                                 ThreadListItem item =
                                    new ThreadListItem(m_Parent);
 
-                                if (thumbId.Length > 15)
+                                if (caption.Length > 15)
                                 {
-                                    thumbId = thumbId.Substring(0, 15) + "...";
+                                    caption = caption.Substring(0, 15) + "...";
                                 }
                                 
-                                item.Title = thumbId;
-                                item.Name = thumbId;
-                                item.ProcessEntry = desirableProcess;
+                                item.Title = caption;
+                                item.Name = caption;
+                                item.ProcessEntry = processEntry;
                                 item.SubTitle = subTitle;
                                 item.Icon = path;
                                 item.LeftSelected = false;
