@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Drawing;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 using FingerPoint.Resource;
@@ -21,8 +20,6 @@ namespace FingerPoint.Infrastructure.Controls
         private int m_Height;
         private int m_X;
         private int m_Y;
-        private EventHandler SelectedItemLeftClickDelegate;
-        private EventHandler SelectedItemRightClickDelegate;
 
         public bool LeftSelected
         {
@@ -104,7 +101,7 @@ namespace FingerPoint.Infrastructure.Controls
                 /* visual effect */
                 m_VerticalOffset = Width - 52; 
                 /* execute program */
-                if (SelectedItemLeftClickDelegate != null)
+                if (SelectedItemLeftClick != null)
                 { 
                     m_StartX = -1;                    
                     m_Parent.Stop();
@@ -117,7 +114,7 @@ namespace FingerPoint.Infrastructure.Controls
                 /* visual effect */
                 m_VerticalOffset = -Width;
                 /* execute gesture */ 
-                if (SelectedItemRightClickDelegate != null)
+                if (SelectedItemRightClick != null)
                 {
                     m_StartX = -1;
                     m_RightClickTimer.Enabled = true;
@@ -169,20 +166,8 @@ namespace FingerPoint.Infrastructure.Controls
 
         }
 
-        public event EventHandler SelectedItemLeftClick
-        {
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            add { SelectedItemLeftClickDelegate += value; }
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { SelectedItemLeftClickDelegate -= value; }
-        }
-        public event EventHandler SelectedItemRightClick
-        {
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            add { SelectedItemRightClickDelegate += value; }
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { SelectedItemRightClickDelegate -= value; }
-        }
+        public event EventHandler SelectedItemLeftClick;
+        public event EventHandler SelectedItemRightClick;
 
         public string SubTitle
         {
@@ -292,13 +277,13 @@ namespace FingerPoint.Infrastructure.Controls
         private void ClickTimer(object sender, EventArgs e)
         {
             this.m_ClickTimer.Enabled = false;
-            this.SelectedItemLeftClickDelegate.Invoke(this, EventArgs.Empty);
+            this.SelectedItemLeftClick(this, EventArgs.Empty);
         }
 
         private void RightClickTimer(object sender, EventArgs e)
         {
             this.m_RightClickTimer.Enabled = false;
-            this.SelectedItemRightClickDelegate.Invoke(this, EventArgs.Empty);
+            this.SelectedItemRightClick(this, EventArgs.Empty);
         }
 
         private Bitmap RenderItem(Color BackGroundColor)
