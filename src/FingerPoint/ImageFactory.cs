@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Reflection;
 using FingerPoint.Infrastructure;
@@ -108,14 +107,10 @@ namespace FingerPoint
         {
             if (IconImage != null)
             {
-                using (Bitmap b = new Bitmap(width, height, PixelFormat.Format32bppRgb))
-                {
-                    IntPtr handle = BackgorundGraphics.GetHdc();
-                    Rectangle rectTarget = new Rectangle(x, y, x + width, y + height);
-                    IconImage.Draw(handle, ref rectTarget, IntPtr.Zero);
-                    BackgorundGraphics.ReleaseHdc(handle);
-                    b.Dispose();
-                }
+                IntPtr handle = BackgorundGraphics.GetHdc();
+                Rectangle rectTarget = new Rectangle(x, y, x + width, y + height);
+                IconImage.Draw(handle, ref rectTarget, IntPtr.Zero);
+                BackgorundGraphics.ReleaseHdc(handle);
             }
         }
 
