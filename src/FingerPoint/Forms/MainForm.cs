@@ -335,8 +335,7 @@ namespace FingerPoint.Interface
         {
             if (position == "Bottom")
             {
-                Rectangle s = Screen.PrimaryScreen.Bounds;
-                return s.Height - (Screen.PrimaryScreen.Bounds.Width / 240 * 55);
+                return Screen.PrimaryScreen.Bounds.Height - Settings.ResolutionFactor * 55;
             }
             else
             {
@@ -574,7 +573,7 @@ namespace FingerPoint.Interface
         private void PositionItems()
         {
             int _CurrentY = 0;
-            int _CurrentX = this.PaneScroller.Width;
+            int itemWidth = this.PaneScroller.Width;
             int itemHeight = 57 * Settings.ResolutionFactor;
             int itemHeaderHeigth = 25 * Settings.ResolutionFactor;
 
@@ -584,7 +583,7 @@ namespace FingerPoint.Interface
                 {
                     currentItem.Value.X = 0;
                     currentItem.Value.Y = _CurrentY;
-                    currentItem.Value.Width = _CurrentX;
+                    currentItem.Value.Width = itemWidth;
                     currentItem.Value.Height = itemHeaderHeigth;
                     _CurrentY += itemHeaderHeigth;
                 }
@@ -592,7 +591,7 @@ namespace FingerPoint.Interface
                 {
                     currentItem.Value.X = 0;
                     currentItem.Value.Y = _CurrentY;
-                    currentItem.Value.Width = _CurrentX;
+                    currentItem.Value.Width = itemWidth;
                     currentItem.Value.Height = itemHeight;
                     _CurrentY += itemHeight;
                 }
