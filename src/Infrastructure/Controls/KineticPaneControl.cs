@@ -1531,7 +1531,7 @@ namespace FingerPoint.Infrastructure.Controls {
 
                                     if(app.Attributes["ExitOnLaunch"] != null && !String.IsNullOrEmpty(app.Attributes["ExitOnLaunch"].Value))
                                     {
-                                        item.ExitLauncher = app.Attributes["ExitOnLaunch"].Value.ToLower() == "true" ? true : false;
+                                        item.ExitLauncher = app.Attributes["ExitOnLaunch"].Value.ToLower() == "true";
                                     }
 
                                     if (groupsResult.ContainsKey(
