@@ -14,7 +14,7 @@ using Xunit;
 namespace FingerPoint.Tests
 {
     /// <summary>
-    /// One test for each job of ../shared/JOBS.md, through MainForm as Program.Main starts it.
+    /// One test for each thing FingerPoint does, through MainForm as Program.Main starts it.
     /// </summary>
     public class JobTests
     {
