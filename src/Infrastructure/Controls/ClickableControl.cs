@@ -77,10 +77,10 @@ namespace FingerPoint.Infrastructure.Controls
 
         private void CheckClickes()
         {
-            int num = Environment.TickCount;
+            int upClickTime = Environment.TickCount;
 
-            this.CheckIfDoubleClicked(num);
-            this.CheckIfClicked(num);
+            this.CheckIfDoubleClicked(upClickTime);
+            this.CheckIfClicked(upClickTime);
         }
     }
 }
