@@ -298,13 +298,13 @@ namespace FingerPoint.Infrastructure.Controls
                     File.Exists(ImageFactory.GetLocalPath(m_IconPath)))
                 {
 
-                    int x = (Height - Settings.ItemIconHeight) / 2;
-                    int y = (maxWidth - Settings.ItemIconWidth) / 2;
+                    int y = (Height - Settings.ItemIconHeight) / 2;
+                    int x = (maxWidth - Settings.ItemIconWidth) / 2;
                     if (BackGroundColor == Color.White)
                     {
                         using (Bitmap b = new Bitmap(ImageFactory.GetLocalPath(m_IconPath)))
                         {
-                            g.DrawImage(b, new Rectangle(y, x, Settings.ItemIconWidth, Settings.ItemIconHeight), new Rectangle(0, 0, b.Width, b.Height), GraphicsUnit.Pixel);
+                            g.DrawImage(b, new Rectangle(x, y, Settings.ItemIconWidth, Settings.ItemIconHeight), new Rectangle(0, 0, b.Width, b.Height), GraphicsUnit.Pixel);
                         }
                     }
                     else
@@ -312,8 +312,8 @@ namespace FingerPoint.Infrastructure.Controls
                         ImageFactory.DrawTransparentImageOn(
                             bitmap,
                             ImageFactory.GetLocalPath(m_IconPath), 
-                            y, 
                             x, 
+                            y, 
                             Settings.ItemIconWidth,
                             Settings.ItemIconHeight);
                     }
