@@ -99,7 +99,7 @@ namespace FingerPoint.Infrastructure.Controls
             if (isSlidedToRightEnoughToExec(movedForward, MinimalDimensionToExec))
             {
                 /* visual effect */
-                m_VerticalOffset = Width - 52; 
+                m_HorizontalOffset = Width - 52; 
                 /* execute program */
                 if (SelectedItemLeftClick != null)
                 { 
@@ -112,7 +112,7 @@ namespace FingerPoint.Infrastructure.Controls
             else if (isSlidedToLeftEnoughToExec(movedForward, MinimalDimensionToExec))
             {
                 /* visual effect */
-                m_VerticalOffset = -Width;
+                m_HorizontalOffset = -Width;
                 /* execute gesture */ 
                 if (SelectedItemRightClick != null)
                 {
@@ -125,13 +125,13 @@ namespace FingerPoint.Infrastructure.Controls
             }
             else
             {
-                m_VerticalOffset = 0; //not enough gesture found or not enough hit.
+                m_HorizontalOffset = 0; //not enough gesture found or not enough hit.
             }
         }
 
         public void onMouseDown(MouseEventArgs e)
         {          
-            m_VerticalOffset = 0;
+            m_HorizontalOffset = 0;
             if (IsInRightVerticalPane(e.X))
             {
                 m_StartX = e.X;
@@ -152,13 +152,13 @@ namespace FingerPoint.Infrastructure.Controls
                 {
                     if (IsFingerMovingRight(e.X) && m_AllowLeftClick)
                     {
-                        m_VerticalOffset = e.X - m_StartX;
+                        m_HorizontalOffset = e.X - m_StartX;
                     }
                     else
                     {
                         if (IsFingerMovingLeft(e.X) && m_AllowRightClick)
                         {
-                            m_VerticalOffset = e.X - m_StartX;
+                            m_HorizontalOffset = e.X - m_StartX;
                         }
                     }
                 }
@@ -239,7 +239,7 @@ namespace FingerPoint.Infrastructure.Controls
         protected bool m_AllowRightClick = false;
         protected KineticPaneControl m_Parent;
 
-        protected int m_VerticalOffset;
+        protected int m_HorizontalOffset;
 
         private int m_StartX = -1;
         private int m_StartY = -1;

@@ -88,7 +88,7 @@ namespace FingerPoint.Interface
             if (prg == "@browser")
             {
                 Process.Start(Arguments, "");
-                m_VerticalOffset = 0;
+                m_HorizontalOffset = 0;
                 DoMemeoryExceeded();
                 return;
             }
