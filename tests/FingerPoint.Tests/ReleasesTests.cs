@@ -134,6 +134,16 @@ namespace FingerPoint.Tests
                 Assert.False(details.Visible);
                 Assert.False(pane.Disabled);
 
+                // A release whose document holds no App keeps nothing of the release before
+                File.WriteAllText(ReleaseServerFixture.Local(@"\noapp.xml"), "<Release/>");
+                ((ReleaseListItem)pane.CanvasIndex.Items["Tiny Clock"]).Arguments = @"\noapp.xml";
+                Ui.SlideRight(pane, pane.CanvasIndex.Items["Tiny Clock"]);
+                Ui.Pump(1500);
+                File.Delete(ReleaseServerFixture.Local(@"\noapp.xml"));
+                Assert.False(details.DownloadButton.Visible);
+                Assert.Equal(Color.FromArgb(0xff, 0x80, 0x00), ((Bitmap)details.Icon.Image).GetPixel(5, 5));
+                details.BackButton.PerformClick();
+
                 // A release whose document is gone
                 Ui.SlideRight(pane, pane.CanvasIndex.Items["Lost Game"]);
                 Ui.Pump(1500);

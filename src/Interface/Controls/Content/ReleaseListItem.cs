@@ -156,6 +156,9 @@ namespace FingerPoint.Interface
                 m_DetailsControl.Release.Text = "Downloading...";
                 m_DetailsControl.Version.Text = "Downloading...";
                 m_DetailsControl.Author.Text = "Downloading...";
+                m_DetailsControl.DownloadIcon = string.Empty;
+                m_DetailsControl.SaveIcon = string.Empty;
+                m_DetailsControl.DownloadCab = null;
 
                 m_DetailsControl.Enabled = true;
                 m_DetailsControl.Visible = true;
