@@ -113,6 +113,7 @@ namespace FingerPoint.Tests
                              new[] { details.ProgramType.Text, details.Release.Text, details.Version.Text, details.Author.Text });
                 Assert.Equal(Color.FromArgb(0xff, 0xcc, 0x00), ((Bitmap)details.Icon.Image).GetPixel(5, 5));
                 Assert.True(File.Exists(ReleaseServerFixture.Local(@"\Icons\releases\pocketnotes.png")));
+                Image pocketNotesIcon = details.Icon.Image;
 
                 // With no network, Download reports the failure and the details stay open
                 IWebProxy proxy = WebRequest.DefaultWebProxy;
@@ -142,6 +143,7 @@ namespace FingerPoint.Tests
                 File.Delete(ReleaseServerFixture.Local(@"\noapp.xml"));
                 Assert.False(details.DownloadButton.Visible);
                 Assert.Equal(Color.FromArgb(0xff, 0x80, 0x00), ((Bitmap)details.Icon.Image).GetPixel(5, 5));
+                Assert.Throws<ArgumentException>(() => pocketNotesIcon.Width);
                 details.BackButton.PerformClick();
 
                 // A release whose document is gone

@@ -143,6 +143,10 @@ namespace FingerPoint.Interface
                 Program.Name.ToLower() == "@details" &&
                 !String.IsNullOrEmpty(Arguments))
             {
+                if (m_DetailsControl.Icon.Image != null && m_DetailsControl.Icon.Image != m_DefaultIcon && m_DetailsControl.Icon.Image != m_BrokenIcon)
+                {
+                    m_DetailsControl.Icon.Image.Dispose();
+                }
                 m_DetailsControl.Icon.Image = m_DefaultIcon;
                 m_DetailsControl.Title = Title;
                 m_DetailsControl.Width = m_Parent.Width - horizontalMargin;
