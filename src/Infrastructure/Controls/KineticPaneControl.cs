@@ -1399,6 +1399,10 @@ namespace FingerPoint.Infrastructure.Controls {
                                 item.Icon = path;
                                 item.LeftSelected = false;
                                 item.BackgroundColor = Color.White;
+                                if (result.ContainsKey(item.Name))
+                                {
+                                    item.Name += " " + result.Count;
+                                }
                                 result.Add(item.Name, item);
                             }
                         }
