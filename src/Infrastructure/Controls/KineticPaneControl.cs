@@ -1346,10 +1346,9 @@ namespace FingerPoint.Infrastructure.Controls {
                     ProcessEntry processEntry in
                     processEntries) {
                     try {
-                        Process currentProcess =
+                        using (Process currentProcess =
                                 Process.GetProcessById(
-                                (int)processEntry.ProcessID);
-
+                                (int)processEntry.ProcessID))
                         if (currentProcess.MainWindowHandle !=
                             IntPtr.Zero)
                         {
