@@ -30,24 +30,27 @@ namespace OpenNETCF.ToolHelp
             List<ProcessEntry> entries = new List<ProcessEntry>();
             foreach (Process process in Process.GetProcesses())
             {
-                ProcessEntry entry = new ProcessEntry();
-                entry.m_ProcessID = (uint)process.Id;
-                try
+                using (process)
                 {
-                    entry.m_ExeFile = Path.GetFileName(process.MainModule.FileName);
-                }
-                catch (Exception)
-                {
+                    ProcessEntry entry = new ProcessEntry();
+                    entry.m_ProcessID = (uint)process.Id;
                     try
                     {
-                        entry.m_ExeFile = process.ProcessName;
+                        entry.m_ExeFile = Path.GetFileName(process.MainModule.FileName);
                     }
-                    catch (InvalidOperationException)
+                    catch (Exception)
                     {
-                        continue;
+                        try
+                        {
+                            entry.m_ExeFile = process.ProcessName;
+                        }
+                        catch (InvalidOperationException)
+                        {
+                            continue;
+                        }
                     }
+                    entries.Add(entry);
                 }
-                entries.Add(entry);
             }
             return entries.ToArray();
         }
