@@ -116,6 +116,11 @@ namespace FingerPoint.Tests
                 Bitmap canvas = pane.CanvasIndex.Canvas;
                 int y = xauth.Y + xauth.Height / 2;
                 Assert.Contains(Enumerable.Range(9, 32), x => canvas.GetPixel(x, y).ToArgb() != Color.White.ToArgb());
+
+                // Closing FingerPoint releases the Favorites pane too, not only the one shown
+                var favorites = pane.PaneIndex[1];
+                form.Dispose();
+                Assert.Null(favorites.Canvas);
             });
         }
 

@@ -1643,8 +1643,8 @@ namespace FingerPoint.Infrastructure.Controls {
         protected override void Dispose(bool disposing) {
             CleanupBackBuffer();
 
-            if (CanvasIndex != null) {
-                CanvasIndex.Dispose();
+            foreach (Pane pane in m_Panes.Values) {
+                pane.Dispose();
             }
 
             m_timer.Enabled = false;
