@@ -134,7 +134,7 @@ namespace FingerPoint
                 using (Pen _p = new Pen(LineColor))
                 {
                     BackgorundGraphics.DrawLine(_p, 0, 0, Width, 0);
-                    BackgorundGraphics.DrawLine(_p, 0, Height, Width, Height);
+                    BackgorundGraphics.DrawLine(_p, 0, Height - 1, Width, Height - 1);
                     _p.Dispose();
                 }
                 BackgorundGraphics.Dispose();

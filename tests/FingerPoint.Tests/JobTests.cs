@@ -55,6 +55,8 @@ namespace FingerPoint.Tests
                 Assert.Equal(Settings.ItemTitleColor, items["Notes"].TitleColor);
                 Assert.Equal("Touches the notes file", items["Notes"].SubTitle);
                 Assert.True(((LaunchableListItem)items["Mono Project"]).InternetAccess);
+                var wordMobile = items["Word Mobile"];
+                Assert.Equal(Settings.ItemLineColor.ToArgb(), pane.CanvasIndex.Canvas.GetPixel(wordMobile.X + 2, wordMobile.Y + wordMobile.Height - 1).ToArgb());
 
                 // Scrolled into the Tools group, its header stays at the top
                 int into = items["Tools"].Y + items["Tools"].Height;
