@@ -187,6 +187,7 @@ namespace FingerPoint.Tests
                 Assert.False(form.IsDisposed);
             });
 
+            key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\FingerPoint\Setup");
             key.SetValue("Minimize", 0);
             try
             {
@@ -198,7 +199,7 @@ namespace FingerPoint.Tests
             }
             finally
             {
-                key.DeleteValue("Minimize", false);
+                Registry.LocalMachine.CreateSubKey(@"SOFTWARE\FingerPoint\Setup").DeleteValue("Minimize", false);
             }
         }
 

@@ -23,8 +23,10 @@ namespace FingerPoint.Interface
             {
                 try
                 {
-                    RegistryKey key = Registry.LocalMachine.CreateSubKey(m_SetupRegistrySubString);
-                    m_MinimizeOnExit = ((int)key.GetValue(@"Minimize") == 1);
+                    using (RegistryKey key = Registry.LocalMachine.CreateSubKey(m_SetupRegistrySubString))
+                    {
+                        m_MinimizeOnExit = ((int)key.GetValue(@"Minimize") == 1);
+                    }
                 }
                 catch (Exception)
                 {
