@@ -36,8 +36,14 @@ namespace FingerPoint.Resource
 		[DllImport("fmodce.dll",EntryPoint="FSOUND_Close" ,CharSet=CharSet.Unicode,SetLastError=true)]
 		public static extern void Close();
 
+		//keeps the last name pinned for Open to read; the next call frees it
+		private static GCHandle m_LastStreamName;
+
 		public static IntPtr GetStream(string filename) {
+			if (m_LastStreamName.IsAllocated)
+				m_LastStreamName.Free();
 			GCHandle gchandle = GCHandle.Alloc(System.Text.Encoding.Default.GetBytes(filename+char.MinValue), GCHandleType.Pinned);
+			m_LastStreamName = gchandle;
 			//send the adres of the array of Chars of this string
 			//+ 4 because the first 4 bytes is the size of the string.
 			if (Environment.Version.Major==1)
