@@ -96,8 +96,6 @@ namespace FingerPoint.Interface
                 m_DetailsControl.Version.Text = "n/a";
                 m_DetailsControl.Author.Text = "n/a";
                 m_DetailsControl.ProgramType.Text = "n/a";
-                m_DetailsControl.DownloadIcon = string.Empty;
-                m_DetailsControl.SaveIcon = string.Empty;
                 m_DetailsControl.DownloadCab = null;
             }
 
